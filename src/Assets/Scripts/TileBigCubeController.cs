@@ -1,0 +1,43 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class TileBigCubeController : MonoBehaviour
+{
+    public GameController controller; // Reference to the GameController Object
+
+    // Material Reference
+    public MeshRenderer renderer;
+
+    // Use this for initialization
+    void Start ()
+    {
+        controller = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
+        renderer = GetComponent<MeshRenderer>();
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+
+        if (!Application.isPlaying)
+        {
+            if (controller == null)
+            {
+                controller = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
+            }
+
+            
+            transform.localScale = new Vector3(controller.tileSize*3, controller.tileSize, controller.tileSize*3);
+
+            Vector3 current = transform.position;
+            transform.position = new Vector3(
+                Mathf.Round((current.x - controller.tileSize * .5f) / controller.tileSize) * controller.tileSize + controller.tileSize * .5f,
+                Mathf.Round(current.y / controller.tileSize) * controller.tileSize,
+                Mathf.Round((current.z - controller.tileSize * .5f) / controller.tileSize) * controller.tileSize + controller.tileSize * .5f
+            );
+
+            renderer.sharedMaterial.SetFloat("_GridThickness", controller.gridThickness);
+            renderer.sharedMaterial.SetFloat("_GridOpacity", controller.gridOpacity);
+        }
+    }
+}

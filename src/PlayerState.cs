@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum PlayerState {
+    WaitingForInput,
+    ExecutingInput,
+    Animating,
+    Dying,
+    Winning
+}
