@@ -35,10 +35,10 @@ public class Scene {
     }
 
     void AddPlayer() {
+        beatIndicator = new GameObject("BeatIndicator").AddComponent<RectTransform>().gameObject.AddComponent<Beater>();
         player = new GameObject("Player") { tag = "Player" };
         player.transform.position = new Vector3(0, 1, 0);
         player.AddComponent<AudioSource>();
-        beatIndicator = new GameObject("BeatIndicator").AddComponent<RectTransform>().gameObject.AddComponent<Beater>();
     }
 
     static GameObject Box(string name, string tag, float x, float y, float z, Vector3 size, bool trigger) {

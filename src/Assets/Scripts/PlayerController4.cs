@@ -116,6 +116,8 @@ public class PlayerController4 : MonoBehaviour {
                 currentInput = Vector3.right;
             if (Input.GetKeyDown(KeyCode.Space))
                 currentInput += Vector3.up;
+            if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.Space))
+                scoreCounter.Input(Mathf.Min(timeSince, beatSpeed - timeSince));
 
             //This line determines if the player will perform the current action during the update.
             //It only executes when the timeSince the last beat > beatSpeed * 0.4 and the player is not animating.
@@ -158,6 +160,7 @@ public class PlayerController4 : MonoBehaviour {
         if (timeSince >= beatSpeed) {
             gameController.lastBeatTime = gameController.currentTime;
             hasAnimatedDuringBeat = false;
+            beatIndicator.Beat();
         }
     }
 
