@@ -16,7 +16,9 @@ public class PlayerController4Tests {
 
     static int FramesToNextPulse(Scene scene) {
         int frames = 0;
-        do { scene.Run("1"); frames++; } while (scene.beatIndicator.transform.localScale.x >= 1f && frames < 100);
+        float scale;
+        do { scale = scene.beatIndicator.transform.localScale.x; scene.Run("1"); frames++; }
+        while (scene.beatIndicator.transform.localScale.x <= scale && frames < 100);
         return frames;
     }
 
@@ -135,7 +137,7 @@ public class PartTests {
             Scene scene = Scene.Record();
             scene.Run("space 30");
             scene.Run("space 1");
-            Assert.True(scene.beatIndicator.transform.localScale.x < 1f);
+            Assert.True(scene.beatIndicator.transform.localScale.x > 1f);   // the pulse eases back to 1 from above
             scene.Run("escape 1");
             Assert.Equal(2, scene.recorder.beats_.Count);
             Assert.Equal($"2;{scene.recorder.beats_[0]};{scene.recorder.beats_[1]};", File.ReadAllText("Assets/sounds/beat.txt"));
@@ -154,6 +156,8 @@ public class PartTests {
         Assert.Equal("", text.text);
         scene.scoreCounter.Input(0f);
         Assert.Equal("1.1", text.text);
+        scene.Run("2");
+        Assert.True(text.transform.localScale.x > 1f);
         scene.scoreCounter.Input(1f);
         Assert.Equal("1.1", text.text);
         scene.scoreCounter.Input(1f);
@@ -210,6 +214,11 @@ public class EarlierControllerTests {
         Assert.Equal("(0.00, 2.00, 2.00)", Position(scene));
         scene.Run("right 20");
         Assert.Equal("(0.00, 1.00, 3.00)", Position(scene));
+
+        scene = Scene.Play("PlayerController");
+        scene.player.GetComponent<PlayerController>().moveSpeed = 0.15f;   // 7.5 steps a roll at 50 frames a second
+        scene.Run("right 20");
+        Assert.Equal("(0.00, 1.00, 1.00)", Position(scene));
     }
 
     [Fact]
@@ -233,5 +242,9 @@ public class EarlierControllerTests {
         scene = Scene.Play("PlayerController3");
         scene.Run("up space 20");
         Assert.Equal("(-2.00, 1.00, 0.00)", Position(scene));
+        scene = Scene.Play("PlayerController3");
+        scene.player.GetComponent<PlayerController3>().moveSpeed = 0.25f;
+        scene.Run("up 20");
+        Assert.Equal("(-1.00, 1.00, 0.00)", Position(scene));
     }
 }

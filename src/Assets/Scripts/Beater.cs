@@ -29,7 +29,7 @@ public class Beater : MonoBehaviour {
 			if(pulse_ > 1f)
 			{
 				Vector3 vScale_ = rect_.localScale;
-				pulse_ = Mathf.LerpAngle(-1f, pulse_, Lerp_);
+				pulse_ = Mathf.LerpAngle(1f, pulse_, Lerp_);
 				vScale_.x = pulse_;
 				vScale_.y = pulse_;
 				rect_.localScale = vScale_;

@@ -71,11 +71,11 @@ public class PlayerController : MonoBehaviour {
                             axis = Vector3.back;
                         if(!IsTouchingTiles(transform.position + direction * gameController.tileSize, gameController.tileSize))
                         {
-                            StartAnimating(180f / (50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize/ 2f) + Vector3.down*gameController.tileSize/2f, axis);
+                            StartAnimating(180f / (int)(50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize/ 2f) + Vector3.down*gameController.tileSize/2f, axis);
                         }
                         else
                         {
-                            StartAnimating(90f/ (50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize / 2f) + Vector3.down * gameController.tileSize / 2f, axis);
+                            StartAnimating(90f/ (int)(50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize / 2f) + Vector3.down * gameController.tileSize / 2f, axis);
                         }
                     }
                     else
@@ -89,7 +89,7 @@ public class PlayerController : MonoBehaviour {
                             axis = Vector3.forward;
                         if (direction == Vector3.right)
                             axis = Vector3.back;
-                        StartAnimating(180f / (50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize / 2f) + Vector3.up * gameController.tileSize / 2f, axis);
+                        StartAnimating(180f / (int)(50 * moveSpeed), (int)(50 * moveSpeed), transform.position + direction * (gameController.tileSize / 2f) + Vector3.up * gameController.tileSize / 2f, axis);
                     }
                 }
 

@@ -91,21 +91,21 @@ public class PlayerController3 : MonoBehaviour
                         {
                             if (!isSprintActive)
                             {
-                                StartAnimating((180 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.down * gameController.tileSize / 2), rotationAxis);
+                                StartAnimating((180f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.down * gameController.tileSize / 2), rotationAxis);
                             }
                             else
                             {
                                 if (IsTouchingTiles(transform.position + (inputDirection * gameController.tileSize * 2), gameController.tileSize))
                                 {
-                                    StartAnimating((180 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize) + Vector3.down * gameController.tileSize / 2), rotationAxis);
+                                    StartAnimating((180f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize) + Vector3.down * gameController.tileSize / 2), rotationAxis);
                                 }
                                 else if (!IsTouchingTiles(transform.position + (inputDirection * gameController.tileSize * 2) + Vector3.down * gameController.tileSize, gameController.tileSize))
                                 {
-                                    StartAnimating((90 / (50 * moveSpeed)), (int)(50 * moveSpeed), transform.position + Vector3.down * gameController.tileSize * 2, rotationAxis);
+                                    StartAnimating((90f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), transform.position + Vector3.down * gameController.tileSize * 2, rotationAxis);
                                 }
                                 else
                                 {
-                                    StartAnimating((90 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (Vector3.down * gameController.tileSize* 1.5f) + (inputDirection * gameController.tileSize / 2 )), rotationAxis);
+                                    StartAnimating((90f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (Vector3.down * gameController.tileSize* 1.5f) + (inputDirection * gameController.tileSize / 2 )), rotationAxis);
                                 }
                             }
                         }
@@ -115,16 +115,16 @@ public class PlayerController3 : MonoBehaviour
                             {
                                 if (!Raycast(inputDirection, gameController.tileSize * 2))
                                 {
-                                    StartAnimating((180 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize)), rotationAxis);
+                                    StartAnimating((180f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize)), rotationAxis);
                                 }
                                 else
                                 {
-                                    StartAnimating((90 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize * 1.5f) + Vector3.down * gameController.tileSize / 2), rotationAxis);
+                                    StartAnimating((90f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * gameController.tileSize * 1.5f) + Vector3.down * gameController.tileSize / 2), rotationAxis);
                                 }
                             }
                             else
                             {
-                                StartAnimating((90 / (50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.down * gameController.tileSize / 2), rotationAxis);
+                                StartAnimating((90f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), (transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.down * gameController.tileSize / 2), rotationAxis);
                             }
                         }
                     } else
@@ -137,7 +137,7 @@ public class PlayerController3 : MonoBehaviour
                         if (inputDirection == Vector3.left) { rotationAxis = Vector3.forward; }
                         if (inputDirection == Vector3.right) { rotationAxis = Vector3.back; }
 
-                        StartAnimating((180 / (50 * moveSpeed)), (int)(50 * moveSpeed), transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.up * gameController.tileSize / 2, rotationAxis);
+                        StartAnimating((180f / (int)(50 * moveSpeed)), (int)(50 * moveSpeed), transform.position + (inputDirection * (gameController.tileSize / 2)) + Vector3.up * gameController.tileSize / 2, rotationAxis);
                     }
                 }
                 break;

@@ -59,7 +59,7 @@ public class ScoreCounter : MonoBehaviour
             if (textPulse_ > 1)
             {
                 Vector3 textLocal_ = textRect_.localScale;
-                textPulse_ = Mathf.LerpAngle(-1, textPulse_, TextLerp_);
+                textPulse_ = Mathf.LerpAngle(1, textPulse_, TextLerp_);
 
                 textLocal_.x = textPulse_;
                 textLocal_.y = textPulse_;
