@@ -182,9 +182,6 @@ public class PlayerController4 : MonoBehaviour {
                 //Once all the steps have been performed, the player waits for input again
                 if(animationRotCurrentSteps >= animationRotStepCount) {
                     state = PlayerState.WaitingForInput;
-
-                    float timeSince = gameController.currentTime - gameController.lastBeatTime;
-                    float beatSpeed = gameController.beatSpeeds[gameController.currentPitchIndex];
                 }
                 break;
         }
@@ -216,9 +213,6 @@ public class PlayerController4 : MonoBehaviour {
 
         animator.SetTrigger("Bop");
 
-        float timeSince = gameController.currentTime - gameController.lastBeatTime;
-        float beatSpeed = gameController.beatSpeeds[gameController.currentPitchIndex];
-        
         hasAnimatedDuringBeat = true;
     }
 

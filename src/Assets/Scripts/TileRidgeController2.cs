@@ -22,7 +22,6 @@ public class TileRidgeController2 : MonoBehaviour
             transform.localScale = new Vector3(controller.tileSize, controller.tileSize, controller.tileSize * 0.5f);
 
             Vector3 position = transform.position;
-            float halfSize = controller.tileSize / 2;
             transform.position = new Vector3(
                 Mathf.Round((position.x - controller.tileSize * 0.5f) / controller.tileSize) * controller.tileSize + controller.tileSize * 0.5f,
                 Mathf.Round(position.y / controller.tileSize) * controller.tileSize,

@@ -22,7 +22,6 @@ public class TileWallController : MonoBehaviour
             transform.localScale = new Vector3(controller.tileSize, controller.tileSize, controller.tileSize) / 10;
             Vector3 localRotation = transform.localRotation.eulerAngles;
             transform.localRotation = Quaternion.Euler(90, 0, (Mathf.Round((-localRotation.y)/90)*90)==0 ? 0 : -90);
-            localRotation = transform.localRotation.eulerAngles;
 
             Vector3 position = transform.position;
             transform.position = new Vector3(
