@@ -32,8 +32,8 @@ public class BeatRecorder : MonoBehaviour {
 		{
 			if(Input.GetKeyDown(KeyCode.Space))
 			{
-				float count = gameController.currentTime - gameController.lastBeatTime;
-				beats_.Add(count);
+				float timeSince = gameController.currentTime - gameController.lastBeatTime;
+				beats_.Add(timeSince);
 
 				beater_.Beat();
 				gameController.lastBeatTime = gameController.currentTime;
@@ -56,12 +56,12 @@ public class BeatRecorder : MonoBehaviour {
 			Debug.Log(fileName + " already exists, deleting");
 			System.IO.File.Delete(fileName);
 		}
-		System.IO.StreamWriter sr = System.IO.File.CreateText(fileName);
-		sr.Write("{0};", beats_.Count);
+		System.IO.StreamWriter writer = System.IO.File.CreateText(fileName);
+		writer.Write("{0};", beats_.Count);
 		for(int i = 0; i < beats_.Count; i++)
 		{
-			sr.Write("{0};", beats_[i]);
+			writer.Write("{0};", beats_[i]);
 		}
-		sr.Close ();
+		writer.Close ();
 	}
 }

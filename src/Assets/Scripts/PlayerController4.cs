@@ -44,14 +44,14 @@ public class PlayerController4 : MonoBehaviour {
         gameController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
 
         Vector3 current = transform.position;
-        Vector3 floored = new Vector3(
+        Vector3 rounded = new Vector3(
             Mathf.Round(current.x/gameController.tileSize)*gameController.tileSize,
             Mathf.Round(current.y/gameController.tileSize)*gameController.tileSize,
             Mathf.Round(current.z/gameController.tileSize)*gameController.tileSize
             );
-        gridOffset = floored - current;
+        gridOffset = rounded - current;
 
-        transform.position = floored - gridOffset;
+        transform.position = rounded - gridOffset;
 
         state = PlayerState.WaitingForInput;
         currentInput = Vector3.zero;

@@ -76,9 +76,9 @@ public class ScoreCounter : MonoBehaviour
         }
     }
 
-    public void Input(float points)
+    public void Input(float fault)
     {
-        if (points <= MaximumFault_)
+        if (fault <= MaximumFault_)
         {
             multiplierState_ += 1;
         }
